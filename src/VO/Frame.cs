@@ -1,0 +1,8 @@
+namespace DallaNo
+{
+    public class Frame
+    {
+        public Chip[,] Chips;
+        public Indicator[] Indicator = new Indicator[] { new Indicator(), new Indicator() };
+    }
+}

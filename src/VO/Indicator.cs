@@ -1,0 +1,11 @@
+using System;
+
+namespace DallaNo
+{
+    public class Indicator
+    {
+        public int Score;
+        public float Timer;
+        public string Result = String.Empty;
+    }
+}

@@ -87,6 +87,7 @@ public class PartyTests
         Party.post("done");
         var Target = Party.cells.Cast<Cell>().First(Cell => Cell.Chip != null && Cell.Chip.Team == 1);
 
+        // Four own chips round Cloud's chip, two a turn, and a fifth in the next turn.
         for (var Added = 1; Added <= 4; Added++)
         {
             Tap(Party, Party.get_neighbors(Target, -1)[0]);
@@ -174,7 +175,8 @@ public class PartyTests
             Steps++;
         }
 
-        Assert.Equal(60 / Party.step, Steps, 0.5);
+        // One minute of the player's clock, 0.2 s a step.
+        Assert.Equal(300, Steps);
         Assert.Equal("00:00", Party.port<string>("owner.timer"));
         Assert.Equal(Party.port<int>("owner.score"), Party.port<int>("guest.score"));
         Assert.Equal("DEUCE", Party.port<string>("owner.result"));

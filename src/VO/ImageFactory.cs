@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityTexture2D = UnityEngine.Texture2D;
 
 namespace DallaNo
 {
@@ -7,7 +6,7 @@ namespace DallaNo
     {
         public static Texture2D CreateTexture(float r, float g, float b, float a)
         {
-            Texture2D pix = new UnityTexture2D(1, 1, TextureFormat.ARGB32, false);
+            Texture2D pix = new Texture2D(1, 1, TextureFormat.ARGB32, false);
 
             pix.SetPixel(0, 0, new Color(r, g, b, a));
             pix.Apply();

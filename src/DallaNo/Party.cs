@@ -107,7 +107,7 @@ namespace DallaNo
 					break;
 				case "done":
 					next_turn();
-					if (game_mode == "with computer" && turn == 1)
+					if (game_mode == "with computer" && turn == Team.Guest)
 					{
 						update_guest_visibility();
 						machine_turn();
@@ -201,7 +201,7 @@ namespace DallaNo
 		{
 			if (HandicapCount == 0)
 				return;
-			turn = HandicapCount > 0 ? 0 : 1;
+			turn = HandicapCount > 0 ? Team.Owner : Team.Guest;
 			for (int i = 0; i < Math.Abs(HandicapCount); i++)
 				new_chip(find_random_empty_cell());
 		}
@@ -380,7 +380,7 @@ namespace DallaNo
 			{
 				Cell start = find_random_attack_cell_where_X_defence_and_1_or_more_close_empty(4);
 				if (start != null)
-					move_chip(start, get_random(get_close_neighbors(start, -1)));
+					move_chip(start, get_random(get_close_neighbors(start, Team.None)));
 				else
 					break;
 			}
@@ -388,7 +388,7 @@ namespace DallaNo
 			{
 				Cell start = find_random_attack_cell_where_X_defence_and_1_or_more_close_empty(3);
 				if (start != null)
-					move_chip(start, get_random(get_close_neighbors(start, -1)));
+					move_chip(start, get_random(get_close_neighbors(start, Team.None)));
 				else
 					break;
 			}
@@ -401,7 +401,7 @@ namespace DallaNo
 			{
 				cell = find_random_defence_cell_where_X_attack_and_Y_or_more_empty(4, 1);
 				if (cell != null)
-					add_chip(get_random(get_neighbors(cell, -1)));
+					add_chip(get_random(get_neighbors(cell, Team.None)));
 				else
 					break;
 			}
@@ -410,8 +410,8 @@ namespace DallaNo
 				cell = find_random_defence_cell_where_X_attack_and_Y_or_more_empty(3, 2);
 				if (cell != null)
 				{
-					add_chip(get_random(get_neighbors(cell, -1)));
-					add_chip(get_random(get_neighbors(cell, -1)));
+					add_chip(get_random(get_neighbors(cell, Team.None)));
+					add_chip(get_random(get_neighbors(cell, Team.None)));
 				}
 				else
 					break;
@@ -420,7 +420,7 @@ namespace DallaNo
 			{
 				cell = find_random_defence_cell_where_X_attack_and_Y_or_more_empty(3, 1);
 				if (cell != null)
-					add_chip(get_random(get_neighbors(cell, -1)));
+					add_chip(get_random(get_neighbors(cell, Team.None)));
 				else
 					break;
 			}
@@ -550,7 +550,7 @@ namespace DallaNo
 				{
 					Cell cell = cells[i, j];
 					if (chip(cell) && defence(cell.Chip) && sum_neighbors(cell, attack_team()) == x
-						&& sum_neighbors(cell, -1) >= y)
+						&& sum_neighbors(cell, Team.None) >= y)
 						selection.Add(cell);
 				}
 			}
@@ -566,7 +566,7 @@ namespace DallaNo
 				{
 					Cell cell = cells[i, j];
 					if (chip(cell) && attack(cell.Chip) && sum_neighbors(cell, defence_team()) == x
-						&& sum_close_neighbors(cell, -1) >= 1)
+						&& sum_close_neighbors(cell, Team.None) >= 1)
 						selection.Add(cell);
 				}
 			}
@@ -648,7 +648,7 @@ namespace DallaNo
 
 		public int other_team()
 		{
-			return turn == 0 ? 1 : 0;
+			return turn == Team.Owner ? Team.Guest : Team.Owner;
 		}
 
 		public int cell_distance(Cell a, Cell b)
@@ -703,7 +703,7 @@ namespace DallaNo
 					if (!self && x == i0 && y == j0)
 						continue;
 					Chip chip = cells[x, y].Chip;
-					if ((team == -1 && chip == null) || (chip != null && chip.Team == team))
+					if ((team == Team.None && chip == null) || (chip != null && chip.Team == team))
 						count++;
 				}
 			}
@@ -732,7 +732,7 @@ namespace DallaNo
 					if (x == i0 && y == j0)
 						continue;
 					Chip chip = cells[x, y].Chip;
-					if ((team == -1 && chip == null) || (chip != null && chip.Team == team))
+					if ((team == Team.None && chip == null) || (chip != null && chip.Team == team))
 						neighbors.Add(cells[x, y]);
 				}
 			}
@@ -763,7 +763,7 @@ namespace DallaNo
 					if (x != i0 && y != j0)
 						continue;
 					Chip chip = cells[x, y].Chip;
-					if ((team == -1 && chip == null) || (chip != null && chip.Team == team))
+					if ((team == Team.None && chip == null) || (chip != null && chip.Team == team))
 						neighbors.Add(cells[x, y]);
 				}
 			}
@@ -799,8 +799,8 @@ namespace DallaNo
 			teams = new Team[2];
 			teams[0] = new Team();
 			teams[1] = new Team();
-			teams[0].Code = 0;
-			teams[1].Code = 1;
+			teams[0].Code = Team.Owner;
+			teams[1].Code = Team.Guest;
 		}
 
 		public void setup_field()

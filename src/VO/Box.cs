@@ -49,11 +49,11 @@ namespace DallaNo
 
             switch (TeamCode)
             {
-                case 0:
+                case Team.Owner:
                     this.Image.SetPixel(0, 0, this.Hue(true, Life, Model));
                     break;
 
-                case 1:
+                case Team.Guest:
                     this.Image.SetPixel(0, 0, this.Hue(false, Life, Model));
                     break;
 

@@ -20,7 +20,7 @@ namespace DallaNo
         {
             if (this.Chip == null)
             {
-                this.Draw(-1, 0, 0);
+                this.Draw(Team.None, 0, 0);
             }
             else
             {

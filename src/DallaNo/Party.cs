@@ -1004,7 +1004,7 @@ namespace DallaNo
 
 		public void DisplayTurnElapsed()
 		{
-			float remaining = TurnDuration - TurnElapsed - 0.2f;
+			float remaining = TurnDuration - TurnElapsed - step;
 			int value = remaining <= 0 ? 0 : 1 + (int) remaining;
 			ports["TurnElapsed"] = string.Empty + value;
 		}
